@@ -1,0 +1,9 @@
+namespace Startup
+{
+    public enum ReactivationStatusType
+    {
+        None = 0,
+        Needed = 1,
+        Started = 2
+    }
+}
