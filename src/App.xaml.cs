@@ -17,7 +17,8 @@ namespace Startup
         public static bool licenseFailed = false;
 
         public enum Languages { All, List };
-        private string OEMID = string.Empty;
+        internal string OEMID = string.Empty;
+        internal const string RegistryPath = "SOFTWARE\\Prilaria\\novaPDF 8";
         /// <summary>
         /// Runs before Application_Startup, because base.OnStartup raises the Startup event. OEMID
         /// is therefore parsed before the licence checks read it. If the language fails to load,
@@ -96,7 +97,7 @@ namespace Startup
         {
             try
             {
-                string reg = "SOFTWARE\\Prilaria\\novaPDF 8";
+                string reg = RegistryPath;
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg);
                 string port = "8501";
 
