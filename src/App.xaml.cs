@@ -21,8 +21,8 @@ namespace Startup
         internal const string RegistryPath = "SOFTWARE\\Prilaria\\novaPDF 8";
         /// <summary>
         /// Runs before Application_Startup, because base.OnStartup raises the Startup event. OEMID
-        /// is therefore parsed before the licence checks read it. If the language fails to load,
-        /// this returns early, the Startup event never fires and no window opens.
+        /// is therefore parsed before the licence checks read it. If /close is given or the language
+        /// fails to load, this returns early, the Startup event never fires and no window opens.
         /// </summary>
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -38,6 +38,7 @@ namespace Startup
                     else if (cmdLineParameter.StartsWith("/close"))
                     {
                         Application.Current.Shutdown();
+                        return;
                     }
                 }
             }

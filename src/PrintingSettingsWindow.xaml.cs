@@ -240,6 +240,7 @@ namespace Startup
             if (key != null)
             {
                 String path = key.GetValue("GUIPath").ToString();
+                key.Close();
 
                 // With an OEM id and a port of 0 or more, the OEM, port, admin mode and printer
                 // are passed. Otherwise only admin mode is passed. Convert.ToInt32 throws if Port
@@ -255,6 +256,7 @@ namespace Startup
                 // Waits for Profile Manager to close so the list below is reloaded with its
                 // changes.
                 procProfileMan.WaitForExit();
+                procProfileMan.Dispose();
             }
 
             GetProfiles();
