@@ -235,7 +235,7 @@ namespace Startup
             // restored afterwards.
             object tag = profilesComboBox.SelectedItem;
 
-            string reg = "SOFTWARE\\Prilaria\\novaPDF 8";
+            string reg = App.RegistryPath;
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg);
             if (key != null)
             {
