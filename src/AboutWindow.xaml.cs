@@ -33,9 +33,11 @@ namespace Startup
                         FileName = key.GetValue("DriverPath").ToString() + "\\ActivationClient.exe",
                         Arguments = "/oem=" + ((App)Application.Current).OEMID + " /port=" + key.GetValue("ServicePort").ToString()
                     };
+                    key.Close();
 
                     Process activationProcess = Process.Start(NewProcess);
                     activationProcess.WaitForExit();
+                    activationProcess.Dispose();
                 }
             }
             catch (Exception ex)

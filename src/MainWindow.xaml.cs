@@ -28,6 +28,7 @@ namespace Startup
             if (key != null)
             {
                 Port = key.GetValue("ServicePort").ToString();
+                key.Close();
             }
 
             // The application's resources hold the language file that App loaded.
