@@ -235,8 +235,7 @@ namespace Startup
             // restored afterwards.
             object tag = profilesComboBox.SelectedItem;
 
-            string reg = App.RegistryPath;
-            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg);
+            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(App.RegistryPath);
             if (key != null)
             {
                 String path = key.GetValue("GUIPath").ToString();
