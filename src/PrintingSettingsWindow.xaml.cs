@@ -181,15 +181,15 @@ namespace Startup
                 // 10 and 16 are the lengths of "<FileName>" and "<PromptSaveType>". For example,
                 // "<FileName>[N]</FileName>" yields "[N]". If a tag is missing, IndexOf returns -1
                 // and Substring throws.
-                int search1 = xml.IndexOf("<FileName>") + 10;
-                int search2 = xml.IndexOf("</FileName");
-                FileNameView = xml.Substring(search1, search2 - search1);
+                int start = xml.IndexOf("<FileName>") + 10;
+                int end = xml.IndexOf("</FileName");
+                FileNameView = xml.Substring(start, end - start);
 
-                search1 = xml.IndexOf("<PromptSaveType>") + 16;
-                search2 = xml.IndexOf("</PromptSaveType>");
+                start = xml.IndexOf("<PromptSaveType>") + 16;
+                end = xml.IndexOf("</PromptSaveType>");
                 // True only when the trimmed, lower-cased PromptSaveType is "none". The XAML then
                 // shows the file name preview instead of the save-dialog note.
-                ShowName = xml.Substring(search1, search2 - search1).Trim().ToLower().Equals("none");
+                ShowName = xml.Substring(start, end - start).Trim().ToLower().Equals("none");
             }
         }
 
