@@ -233,7 +233,7 @@ namespace Startup
         {
             // Captured before GetProfiles clears the combo box items, so the selection can be
             // restored afterwards.
-            object tag = profilesComboBox.SelectedItem;
+            object selectedProfile = profilesComboBox.SelectedItem;
 
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(App.RegistryPath);
             if (key != null)
@@ -262,9 +262,9 @@ namespace Startup
 
             if (Profiles.Count > 0)
             {
-                if (tag != null && Profiles.Values.Contains(tag))
+                if (selectedProfile != null && Profiles.Values.Contains(selectedProfile))
                 {
-                    profilesComboBox.SelectedItem = tag;
+                    profilesComboBox.SelectedItem = selectedProfile;
                 }
                 else
                 {
